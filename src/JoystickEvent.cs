@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The on-screen joystick, which Civilian1 looks up.
+/// </summary>
+public class JoystickEvent : MonoBehaviour {
+}
