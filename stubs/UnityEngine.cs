@@ -170,7 +170,7 @@ namespace UnityEngine
 		{
 			public MonoBehaviour owner;
 			public IEnumerator body;
-			public float wait;
+			public double wait;
 		}
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
