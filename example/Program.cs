@@ -81,7 +81,7 @@ public static class Example
 		game.Player_1 = new[] { game.Current_player[inappurchase.count].transform };
 		game.Player_pos = new GameObject[20];
 		for (int i = 0; i < 20; i++)
-			game.Player_pos[i] = Point("Spawn " + i, -10 * i, 0).gameObject;
+			game.Player_pos[i] = Point("Spawn " + i, -10 * i, -10).gameObject;
 
 		civilian = Make<Animator>("Civilian").gameObject.AddComponent<Civilian1>();
 		civilian.transform.position = new Vector3(50, 0, 0);
