@@ -200,7 +200,7 @@ namespace UnityEngine
 		static List<Behaviour> Live()
 		{
 			List<Behaviour> live = new List<Behaviour>();
-			foreach (GameObject g in objects.ToArray())
+			foreach (GameObject g in objects)
 				if (g.activeSelf)
 					foreach (Component c in g.components)
 						if (c is Behaviour b && b.enabled) live.Add(b);
