@@ -20,6 +20,7 @@ public class Civilian1 : MonoBehaviour
 	private UnityEngine.AI.NavMeshAgent agent;
 	public AudioClip Die_Sound;
 	private AudioSource audio;
+	private bool dying;
 
     // Use this for initialization
     void Start()
@@ -54,7 +55,7 @@ public class Civilian1 : MonoBehaviour
 		{
 			agent.Stop();
 			gamobj.joystick.SetActive(false);
-			StartCoroutine(deathwait2());
+			if(!dying) StartCoroutine(deathwait2());
 		}
 		else if(dist > 10)
 		{
@@ -70,11 +71,12 @@ public class Civilian1 : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Runs once per frame while dist &lt; 10 and Attac_Civilian stays true, so several copies can
-	/// start before the flag is cleared after 2.5 s.
+	/// Starts once, on the first frame with dist &lt; 10 and Attac_Civilian true; the flag is cleared
+	/// after 2.5 s.
 	/// </summary>
 	IEnumerator deathwait2() // Civilian Die anim and sound delay
 	{
+			dying = true;
 			anim.Play("Die");
 			AudioSource.PlayClipAtPoint(Die_Sound, transform.position);
 			yield return new WaitForSeconds (2.5f);

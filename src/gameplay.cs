@@ -372,12 +372,14 @@ public class gameplay : MonoBehaviour {
 		
 		}
 
-		// GetKey is true on every frame the key is held, and it opens pause without setting
-		// timeScale to 0, unlike pausebutton.
+		// GetKey is true on every frame the key is held; like pausebutton, it freezes time only
+		// while no other window is showing.
 		if(Input.GetKey(KeyCode.Escape)) /// Pause Button
 		{
 			pausewind.enabled = true;
 			joystick.SetActive (false);
+			if(successwind.enabled == false && failwind.enabled == false && Startcanvas.enabled == false)
+				Time.timeScale = 0;
 		}
 
 		if(civildead)

@@ -154,11 +154,14 @@ public class JobTests
 
 	// 7. pause
 	[Fact]
-	public void PauseButtonFreezesTimeUnlessAWindowShowsAndEscapeDoesNot()
+	public void PauseButtonAndEscapeFreezeTimeUnlessAWindowShows()
 	{
 		gameplay game = Load("Level 1");
 		game.pausebutton();
 		Assert.False(game.pausewind.enabled);
+		Escape();
+		Assert.True(game.pausewind.enabled);
+		Assert.Equal(1, Time.timeScale);
 		game.ok();
 		game.pausebutton();
 		Assert.True(game.pausewind.enabled && !game.joystick.activeSelf);
@@ -166,11 +169,16 @@ public class JobTests
 		game.ResumeButton();
 		Assert.True(!game.pausewind.enabled && game.joystick.activeSelf);
 		Assert.Equal(1, Time.timeScale);
+		Escape();
+		Assert.True(game.pausewind.enabled && !game.joystick.activeSelf);
+		Assert.Equal(0, Time.timeScale);
+	}
+
+	static void Escape()
+	{
 		Input.keysHeld.Add(KeyCode.Escape);
 		Wait(0.1f);
 		Input.keysHeld.Remove(KeyCode.Escape);
-		Assert.True(game.pausewind.enabled && !game.joystick.activeSelf);
-		Assert.Equal(1, Time.timeScale);
 	}
 
 	// 8. next level
@@ -284,6 +292,7 @@ public class JobTests
 		Wait(1);
 		Assert.True(!civilian.gameObject.activeSelf && game.joystick.activeSelf && !game.Attac_Civilian);
 		Assert.Equal(20, game.levelsore);
+		Assert.Equal(2, Log.Split("Sound: die").Length);
 	}
 
 	// 15. remove-ads button
