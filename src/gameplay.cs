@@ -51,7 +51,7 @@ public class gameplay : MonoBehaviour {
 	/// <summary>
 	/// 0 until the level's target score is reached; set to 1 so waitsuccess starts only once.
 	/// </summary>
-	int j;
+	int successStarted;
 
     // Use this for initialization
     void Start () 
@@ -397,124 +397,124 @@ public class gameplay : MonoBehaviour {
 		}
 
 		// All Level Score When Sucessoptional complete then Level Sucessful
-		if (MadLevel.arguments == "A1" && levelsore >= 150 && j == 0) {
+		if (MadLevel.arguments == "A1" && levelsore >= 150 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A2" && levelsore >= 250 && j == 0) {
+		if (MadLevel.arguments == "A2" && levelsore >= 250 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A3" && levelsore >= 350 && j == 0) {
+		if (MadLevel.arguments == "A3" && levelsore >= 350 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A4" && levelsore >= 450 && j == 0) {
+		if (MadLevel.arguments == "A4" && levelsore >= 450 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A5" && levelsore >= 570 && j == 0) {
+		if (MadLevel.arguments == "A5" && levelsore >= 570 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A6" && levelsore >= 650 && j == 0) {
+		if (MadLevel.arguments == "A6" && levelsore >= 650 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A7" && levelsore >= 750 && j == 0) {
+		if (MadLevel.arguments == "A7" && levelsore >= 750 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A8" && levelsore >= 850 && j == 0) {
+		if (MadLevel.arguments == "A8" && levelsore >= 850 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A9" && levelsore >= 950 && j == 0) {
+		if (MadLevel.arguments == "A9" && levelsore >= 950 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A10" && levelsore >= 850 && j == 0) {
+		if (MadLevel.arguments == "A10" && levelsore >= 850 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 			}
 		
-		if (MadLevel.arguments == "A11" && levelsore >= 950 && j == 0) {
+		if (MadLevel.arguments == "A11" && levelsore >= 950 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A12" && levelsore >= 950 && j == 0) {
+		if (MadLevel.arguments == "A12" && levelsore >= 950 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A13" && levelsore >= 950 && j == 0) {
+		if (MadLevel.arguments == "A13" && levelsore >= 950 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A14" && levelsore >= 1100 && j == 0) {
+		if (MadLevel.arguments == "A14" && levelsore >= 1100 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A15" && levelsore >= 1200 && j == 0) {
+		if (MadLevel.arguments == "A15" && levelsore >= 1200 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A16" && levelsore >= 1250 && j == 0) {
+		if (MadLevel.arguments == "A16" && levelsore >= 1250 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A17" && levelsore >= 1300 && j == 0) {
+		if (MadLevel.arguments == "A17" && levelsore >= 1300 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A18" && levelsore >= 1350 && j == 0) {
+		if (MadLevel.arguments == "A18" && levelsore >= 1350 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A19" && levelsore >= 1400 && j == 0) {
+		if (MadLevel.arguments == "A19" && levelsore >= 1400 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 		
-		if (MadLevel.arguments == "A20" && levelsore >= 1500 && j == 0) {
+		if (MadLevel.arguments == "A20" && levelsore >= 1500 && successStarted == 0) {
 			
 			StartCoroutine (waitsuccess());
-			j = 1;
+			successStarted = 1;
 		}
 	}
 	
